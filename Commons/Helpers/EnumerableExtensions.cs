@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace com.aldalin.brasalor.Commons.Helpers.Collections.Generic
+{
+	public static class EnumerableExtensions
+	{
+		public static void Each<T>(this IEnumerable<T> source, Action<T> action)
+		{
+			foreach (var item in source)
+			{
+				action(item);
+			}
+		}
+	}
+}

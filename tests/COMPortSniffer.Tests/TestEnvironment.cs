@@ -1,0 +1,97 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using com.aldalin.brasalordriver.COMPortSniffer.Classes.Settings;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using Xunit;
+
+// The program keeps its settings, log configuration and mutex in static state, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace com.aldalin.brasalordriver.Tests
+{
+    /// <summary>
+    /// ApplicationSettings over a configuration file of the test's own, made the Default the program reads.
+    /// </summary>
+    public class TestSettings : ApplicationSettings
+    {
+        private TestSettings(Configuration configuration) : base(configuration) { }
+
+        public string FilePath { get; private set; }
+
+        /// <summary>
+        /// Writes the given appSettings ("key", "value", ...) into a new file and makes it the Default.
+        /// </summary>
+        public static TestSettings Use(params string[] keyValues)
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".config");
+            var entries = string.Concat(Enumerable.Range(0, keyValues.Length / 2)
+                .Select(i => string.Format("<add key=\"{0}\" value=\"{1}\" />", keyValues[2 * i], keyValues[2 * i + 1])));
+            File.WriteAllText(path, "<?xml version=\"1.0\" encoding=\"utf-8\"?><configuration><appSettings>" + entries + "</appSettings></configuration>");
+            var map = new ExeConfigurationFileMap { ExeConfigFilename = path };
+            var settings = new TestSettings(ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None)) { FilePath = path };
+            default_instance = settings;
+            return settings;
+        }
+
+        public new void Flush()
+        {
+            base.Flush();
+        }
+    }
+
+    public static class TestLog
+    {
+        /// <summary>
+        /// Sends every log message, as "LEVEL|message", to a memory target the test reads.
+        /// </summary>
+        public static MemoryTarget Capture()
+        {
+            var target = new MemoryTarget { Layout = "${level:uppercase=true}|${message}" };
+            var configuration = new LoggingConfiguration();
+            configuration.AddRuleForAllLevels(target);
+            LogManager.Configuration = configuration;
+            return target;
+        }
+
+        public static string[] Lines(this MemoryTarget target)
+        {
+            return target.Logs.ToArray();
+        }
+    }
+
+    public static class TestUi
+    {
+        /// <summary>
+        /// Runs the message loop, as Application.Run would, until the condition holds or the time is up.
+        /// </summary>
+        public static bool PumpUntil(Func<bool> condition, int milliseconds = 5000)
+        {
+            var deadline = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (DateTime.Now > deadline)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+            return true;
+        }
+
+        public static T Member<T>(object owner, string name)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            var type = owner.GetType();
+            var field = type.GetField(name, flags);
+            return (T)(field != null ? field.GetValue(owner) : type.GetProperty(name, flags).GetValue(owner));
+        }
+    }
+}
