@@ -95,3 +95,77 @@ namespace com.aldalin.brasalordriver.Tests
         }
     }
 }
+
+namespace com.aldalin.brasalordriver.Tests
+{
+    /// <summary>
+    /// The host and the device: two socat null-modem links in a temporary folder, as
+    /// stubs/VirtualSerial/virtual-ports.sh makes them. HostPort and DevicePort are the program's
+    /// ends; Host and Device are the other ends, opened as serial ports.
+    /// </summary>
+    public sealed class VirtualLinks : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly System.Diagnostics.Process[] links;
+
+        public VirtualLinks()
+        {
+            Directory.CreateDirectory(folder);
+            links = new[] { Link("ttyS90", "ttyHOST"), Link("ttyS91", "ttyDEVICE") };
+            Assert.True(SpinWait.SpinUntil(() => new[] { "ttyS90", "ttyHOST", "ttyS91", "ttyDEVICE" }.All(x => File.Exists(Path.Combine(folder, x))), 5000));
+            Host = Open("ttyHOST");
+            Device = Open("ttyDEVICE");
+        }
+
+        public string HostPort { get { return Path.Combine(folder, "ttyS90"); } }
+        public string DevicePort { get { return Path.Combine(folder, "ttyS91"); } }
+        public System.IO.Ports.SerialPort Host { get; private set; }
+        public System.IO.Ports.SerialPort Device { get; private set; }
+
+        /// <summary>
+        /// Reads until count bytes came or the time is up.
+        /// </summary>
+        public static byte[] Receive(System.IO.Ports.SerialPort port, int count, int milliseconds = 3000)
+        {
+            var received = new System.Collections.Generic.List<byte>();
+            var deadline = DateTime.Now.AddMilliseconds(milliseconds);
+            var buffer = new byte[1024];
+            while (received.Count < count && DateTime.Now < deadline)
+            {
+                try
+                {
+                    received.AddRange(buffer.Take(port.Read(buffer, 0, buffer.Length)));
+                }
+                catch (TimeoutException) { }
+            }
+            return received.ToArray();
+        }
+
+        private System.Diagnostics.Process Link(string programEnd, string peerEnd)
+        {
+            var arguments = string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", Path.Combine(folder, programEnd), Path.Combine(folder, peerEnd));
+            return System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("socat", arguments) { UseShellExecute = false });
+        }
+
+        private System.IO.Ports.SerialPort Open(string name)
+        {
+            var port = new System.IO.Ports.SerialPort(Path.Combine(folder, name), 115200) { ReadTimeout = 100, WriteTimeout = 200 };
+            port.Open();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            foreach (var port in new[] { Host, Device }.Where(x => x != null))
+            {
+                port.Dispose();
+            }
+            foreach (var link in links.Where(x => !x.HasExited))
+            {
+                link.Kill();
+                link.WaitForExit();
+            }
+            Directory.Delete(folder, true);
+        }
+    }
+}

@@ -417,7 +417,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                        TimeSpan last = new TimeSpan();
                                        LogItem buildingLogItem = null;
 
-                                       while (!programmIsTerminated && !errorOccured)
+                                       // On a stop the chunks still queued are logged before
+                                       // the thread ends.
+                                       while ((!programmIsTerminated || !CatchedData.IsEmpty) && !errorOccured)
                                        {
                                            try
                                            {
