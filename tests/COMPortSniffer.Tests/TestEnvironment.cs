@@ -40,9 +40,13 @@ namespace com.aldalin.brasalordriver.Tests
             return settings;
         }
 
-        public new void Flush()
+        /// <summary>
+        /// The value of the key in the file as it is on disk now, or null.
+        /// </summary>
+        public string Saved(string key)
         {
-            base.Flush();
+            return System.Xml.Linq.XDocument.Load(FilePath).Descendants("add")
+                .Where(x => (string)x.Attribute("key") == key).Select(x => (string)x.Attribute("value")).SingleOrDefault();
         }
     }
 
