@@ -98,10 +98,7 @@ namespace com.aldalin.brasalordriver.Tests
             return (T)(field != null ? field.GetValue(owner) : type.GetProperty(name, flags).GetValue(owner));
         }
     }
-}
 
-namespace com.aldalin.brasalordriver.Tests
-{
     /// <summary>
     /// The host and the device: two socat null-modem links in a temporary folder, as
     /// stubs/VirtualSerial/virtual-ports.sh makes them. HostPort and DevicePort are the program's
