@@ -66,13 +66,13 @@ namespace com.aldalin.brasalordriver.ApplicationCommons.Helpers
 
 		public static QRResolutionDescription GetQRResolutionDescription(byte[] data)
 		{
-			// Picks the smallest version whose BinaryCount strictly exceeds the data length. For
-			// example, 10 bytes gives version 2 (14), and an empty array gives version 1.
-			var qrResolutionDescription = QRResolutionRepository.OrderBy(x => x.BinaryCount).FirstOrDefault(x => x.BinaryCount > data.Length);
+			// Picks the smallest version whose BinaryCount holds the data length. For example,
+			// 10 bytes gives version 2 (14), 7 bytes version 1 (7), and an empty array version 1.
+			var qrResolutionDescription = QRResolutionRepository.OrderBy(x => x.BinaryCount).FirstOrDefault(x => x.BinaryCount >= data.Length);
 			if (qrResolutionDescription == null)
 			{
-				// Beyond the last row, only an exact fit of 1273 bytes is accepted. Anything
-				// longer throws NotSupportedException.
+				// Beyond the last row nothing fits: data longer than 1273 bytes throws
+				// NotSupportedException.
 				qrResolutionDescription = QRResolutionRepository.OrderBy(x => x.BinaryCount).Last();
 				if (qrResolutionDescription.BinaryCount != data.Length)
 				{
@@ -99,12 +99,12 @@ namespace com.aldalin.brasalordriver.ApplicationCommons.Helpers
 
 		/// <summary>
 		/// Lowers the scale while the width exceeds maximumSize, never going below 1. Example:
-		/// bounds 200, ModuleSize 25, maximum 150 checks 201, then 175, then 150, and returns 6.
+		/// bounds 200, ModuleSize 25, maximum 150 checks 200, then 175, then 150, and returns 6.
 		/// </summary>
 		public static int GetOptimalScaleToFit(this QRResolutionDescription source, int bounds, int maximumSize)
 		{
 			var result = GetOptimalScaleToFit(source, bounds);
-			for (var width = (result * source.ModuleSize) + 1; width > maximumSize && result > 1; width = result * source.ModuleSize)
+			for (var width = result * source.ModuleSize; width > maximumSize && result > 1; width = result * source.ModuleSize)
 			{
 				--result;
 			}
