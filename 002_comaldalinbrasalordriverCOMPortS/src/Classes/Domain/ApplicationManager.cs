@@ -306,13 +306,15 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                    {
                                        while (!programmIsTerminated && !errorOccured)
                                        {
+                                           int received = 0;
                                            try
                                            {
                                                byte[] buffer = new byte[1024];
-                                               // Blocks for up to HostReadTimeout; the
+                                               // Blocks for up to HostReadTimeout; the read's
                                                // TimeoutException is expected and swallowed so the
-                                               // loop can re-check the stop flags.
-                                               int received = HostSerialPort.Read(buffer, 0, 1024);
+                                               // loop can re-check the stop flags. A write that
+                                               // times out is an error, as the chunk is lost.
+                                               received = HostSerialPort.Read(buffer, 0, 1024);
                                                // Taken after Read returns, so the mark is when the
                                                // read completed, not when the first byte arrived.
                                                TimeSpan mark = StopwatchTimer.Elapsed;
@@ -332,7 +334,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                                    DeviceSerialPort.Write(buffer, 0, received);
                                                }
                                            }
-                                           catch (TimeoutException) { }
+                                           catch (TimeoutException) when (received == 0) { }
                                            catch (Exception e)
                                            {
                                                Log.Error(e);
@@ -344,7 +346,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
 
         /// <summary>
         /// Abort is reached only if the thread is still alive, which after a Join in StopListening
-        /// happens only on the restart or Dispose paths.
+        /// happens only on the restart path.
         /// </summary>
         private void DeintializeHostThread()
         {
@@ -365,10 +367,11 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                       {
                                           while (!programmIsTerminated && !errorOccured)
                                           {
+                                              int received = 0;
                                               try
                                               {
                                                   byte[] buffer = new byte[1024];
-                                                  int received = DeviceSerialPort.Read(buffer, 0, 1024);
+                                                  received = DeviceSerialPort.Read(buffer, 0, 1024);
                                                   TimeSpan mark = StopwatchTimer.Elapsed;
                                                   
                                                   if (received > 0)
@@ -384,7 +387,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                                       HostSerialPort.Write(buffer, 0, received);
                                                   }
                                               }
-                                              catch (TimeoutException) { }
+                                              catch (TimeoutException) when (received == 0) { }
                                               catch (Exception e)
                                               {
                                                   Log.Error(e);
@@ -417,9 +420,10 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                        TimeSpan last = new TimeSpan();
                                        LogItem buildingLogItem = null;
 
-                                       // On a stop the chunks still queued are logged before
-                                       // the thread ends.
-                                       while ((!programmIsTerminated || !CatchedData.IsEmpty) && !errorOccured)
+                                       // On a stop the chunks still queued, and those the
+                                       // reader threads hand in before they end, are logged
+                                       // before the thread ends.
+                                       while ((!programmIsTerminated || HosThread.IsAlive || DeviceThread.IsAlive || !CatchedData.IsEmpty) && !errorOccured)
                                        {
                                            try
                                            {
@@ -515,6 +519,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
         {
             try
             {
+                // A running session is stopped first, so the threads end and the pending item is
+                // logged before the ports and the queue are released.
+                StopListening();
                 DeinitializeHostSerialPort();
                 DeinitializeDeviceSerialPort();
                 DeinitializeCatchedData();
