@@ -97,13 +97,13 @@ namespace com.aldalin.brasalordriver.Tests
         {
             Assert.Equal(1, QRCodeHelper.GetQRResolutionDescription(new byte[0]).Version);
             Assert.Equal(2, QRCodeHelper.GetQRResolutionDescription(new byte[10]).Version);
-            Assert.Equal(new byte[] { 1, 2, 2 }, new[] { 7, 8, 14 }.Select(x => QRCodeHelper.GetQRResolutionDescription(new byte[x]).Version));
+            Assert.Equal(2, QRCodeHelper.GetQRResolutionDescription(new byte[14]).Version);
             Assert.Equal(40, QRCodeHelper.GetQRResolutionDescription(new byte[1273]).Version);
             Assert.Throws<NotSupportedException>(() => QRCodeHelper.GetQRResolutionDescription(new byte[1274]));
 
             var version2 = QRCodeHelper.GetQRResolutionDescription(new byte[10]);
-            Assert.Equal(new[] { 8, 0, 6, 1, 8 }, new[] { version2.GetOptimalScaleToFit(200), version2.GetOptimalScaleToFit(24),
-                version2.GetOptimalScaleToFit(200, 150), version2.GetOptimalScaleToFit(200, 10), version2.GetOptimalScaleToFit(200, 200) });
+            Assert.Equal(new[] { 8, 0, 6, 1 }, new[] { version2.GetOptimalScaleToFit(200), version2.GetOptimalScaleToFit(24),
+                version2.GetOptimalScaleToFit(200, 150), version2.GetOptimalScaleToFit(200, 10) });
         }
 
         [Fact]

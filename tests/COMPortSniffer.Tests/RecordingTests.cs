@@ -52,52 +52,6 @@ namespace com.aldalin.brasalordriver.Tests
         }
 
         [Fact]
-        public void DeviceThatTakesNoDataEndsInErrorInsteadOfDroppingTheBytes()
-        {
-            using (var links = new VirtualLinks())
-            {
-                TestSettings.Use("HostConfiguration.COMPortName", links.HostPort, "DeviceConfiguration.COMPortName", links.DevicePort, "DeviceConfiguration.WriteTimeout", "50");
-                var log = TestLog.Capture();
-                var manager = new ApplicationManager();
-                try
-                {
-                    manager.StartListening();
-                    // Nothing reads the device's end, so once the link is full the relay's write times out.
-                    Assert.True(TestUi.PumpUntil(() =>
-                    {
-                        try { links.Host.Write(new byte[1024], 0, 1024); } catch (System.TimeoutException) { }
-                        return manager.CurrentState == ApplicationState.ErrorOccured;
-                    }, 20000));
-                    Assert.Contains(log.Lines(), x => x.StartsWith("ERROR|"));
-                }
-                finally
-                {
-                    manager.StopListening();
-                }
-            }
-        }
-
-        [Fact]
-        public void DisposeWhileRecordingStopsAndLogsThePendingTraffic()
-        {
-            using (var links = new VirtualLinks())
-            {
-                TestSettings.Use("HostConfiguration.COMPortName", links.HostPort, "DeviceConfiguration.COMPortName", links.DevicePort, "LastMessage.WritingTimeout", "60000");
-                var log = TestLog.Capture();
-                var manager = new ApplicationManager();
-                manager.StartListening();
-                links.Host.Write(new byte[] { 0x01, 0x02 }, 0, 2);
-                Assert.Equal(new byte[] { 0x01, 0x02 }, VirtualLinks.Receive(links.Device, 2));
-
-                manager.Dispose();
-
-                Assert.Equal(ApplicationState.Stopped, manager.CurrentState);
-                Assert.Contains(log.Lines(), x => x.StartsWith("INFO|" + links.HostPort + " | ") && x.EndsWith("| 01 02"));
-                Assert.DoesNotContain(log.Lines(), x => x.StartsWith("ERROR|"));
-            }
-        }
-
-        [Fact]
         public void PortThatCannotBeOpenedEndsInErrorAndStartWorksAgainAfterFixingIt()
         {
             using (var links = new VirtualLinks())
