@@ -42,7 +42,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
         protected SerialPort DeviceSerialPort { get; set; }
         protected ConcurrentQueue<ComPortData> CatchedData { get; set; }
         protected Stopwatch StopwatchTimer { get; set; }
-        protected Thread HosThread { get; set; }
+        protected Thread HostThread { get; set; }
         protected Thread DeviceThread { get; set; }
         protected Thread LogWriter { get; set; }
 
@@ -130,9 +130,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                 DeinitializeDeviceSerialPort();
                 DeinitializeCatchedData();
                 DeinitializeStopwatchTimer();
-                DeintializeHostThread();
-                DeintializeDeviceThread();
-                DeintializeLogWriterThread();
+                DeinitializeHostThread();
+                DeinitializeDeviceThread();
+                DeinitializeLogWriterThread();
 
                 // Ports, queue and stopwatch must exist before any thread starts, since the thread
                 // bodies dereference them without null checks.
@@ -140,11 +140,11 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                 InitializeDeviceSerialPort();
                 InitializeCatchedData();
                 InitializeStopwatchTimer();
-                IntializeHostThread();
-                IntializeDeviceThread();
-                IntializeLogWriterThread();
+                InitializeHostThread();
+                InitializeDeviceThread();
+                InitializeLogWriterThread();
 
-                HosThread.Start();
+                HostThread.Start();
                 DeviceThread.Start();
                 LogWriter.Start();
 
@@ -172,9 +172,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                 // up to the configured read timeout (100 ms by default).
                 this.programmIsTerminated = true;
 
-                if (HosThread != null)
+                if (HostThread != null)
                 {
-                    HosThread.Join();
+                    HostThread.Join();
                 }
 
                 if (DeviceThread != null)
@@ -193,9 +193,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                 DeinitializeDeviceSerialPort();
                 DeinitializeCatchedData();
                 DeinitializeStopwatchTimer();
-                DeintializeHostThread();
-                DeintializeDeviceThread();
-                DeintializeLogWriterThread();
+                DeinitializeHostThread();
+                DeinitializeDeviceThread();
+                DeinitializeLogWriterThread();
 
                 SetCurrentState(ApplicationState.Stopped);
                 // Stopped after the state is set; on the error path the timer was already stopped
@@ -300,9 +300,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
         /// arrival order on this port. A fresh buffer per read is required because the queued item
         /// keeps a reference to it.
         /// </summary>
-        private void IntializeHostThread()
+        private void InitializeHostThread()
         {
-            HosThread = new Thread(() =>
+            HostThread = new Thread(() =>
                                    {
                                        while (!programmIsTerminated && !errorOccured)
                                        {
@@ -348,20 +348,20 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
         /// Abort is reached only if the thread is still alive, which after a Join in StopListening
         /// happens only on the restart path.
         /// </summary>
-        private void DeintializeHostThread()
+        private void DeinitializeHostThread()
         {
-            if (HosThread != null)
+            if (HostThread != null)
             {
-                if (HosThread.IsAlive)
+                if (HostThread.IsAlive)
                 {
-                    HosThread.Abort();
+                    HostThread.Abort();
                 }
 
-                HosThread = null;
+                HostThread = null;
             }
         }
 
-        private void IntializeDeviceThread()
+        private void InitializeDeviceThread()
         {
             DeviceThread = new Thread(() =>
                                       {
@@ -397,7 +397,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                       });
         }
 
-        private void DeintializeDeviceThread()
+        private void DeinitializeDeviceThread()
         {
             if (DeviceThread != null)
             {
@@ -410,7 +410,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
             }
         }
 
-        private void IntializeLogWriterThread()
+        private void InitializeLogWriterThread()
         {
             // Consecutive chunks from the same source are merged into one LogItem; a change of
             // source, or a quiet period longer than LastMessageWritingTimeout, writes the pending
@@ -423,7 +423,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                        // On a stop the chunks still queued, and those the
                                        // reader threads hand in before they end, are logged
                                        // before the thread ends.
-                                       while ((!programmIsTerminated || HosThread.IsAlive || DeviceThread.IsAlive || !CatchedData.IsEmpty) && !errorOccured)
+                                       while ((!programmIsTerminated || HostThread.IsAlive || DeviceThread.IsAlive || !CatchedData.IsEmpty) && !errorOccured)
                                        {
                                            try
                                            {
@@ -495,7 +495,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                                    });
         }
 
-        private void DeintializeLogWriterThread()
+        private void DeinitializeLogWriterThread()
         {
             if (LogWriter != null)
             {
@@ -526,9 +526,9 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Domain
                 DeinitializeDeviceSerialPort();
                 DeinitializeCatchedData();
                 DeinitializeStopwatchTimer();
-                DeintializeHostThread();
-                DeintializeDeviceThread();
-                DeintializeLogWriterThread();
+                DeinitializeHostThread();
+                DeinitializeDeviceThread();
+                DeinitializeLogWriterThread();
                 
                 errorMonitorTimer.Dispose();
             }
