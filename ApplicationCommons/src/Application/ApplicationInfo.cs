@@ -38,9 +38,9 @@ namespace com.aldalin.brasalordriver.ApplicationCommons.Application
 		{
 			get 
 			{
-				var companyDescription = AssemblyHelper.GetAttribute<AssemblyTitleAttribute>(ApplicationAssembly);
+				var titleDescription = AssemblyHelper.GetAttribute<AssemblyTitleAttribute>(ApplicationAssembly);
 				var versionDescription = AssemblyHelper.FetchVersionDescription(ApplicationAssembly);
-				return companyDescription.Title +" "+ versionDescription; 
+				return titleDescription.Title +" "+ versionDescription; 
 			}
 		}
 	}

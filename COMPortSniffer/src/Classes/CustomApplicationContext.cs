@@ -238,13 +238,13 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes
                                              where logRule.Levels.Contains(LogLevel.Info)
                                              from target in logRule.Targets
                                              select target;
-                var fileTargets = from fileTarget in logTargets.OfType<NLog.Targets.FileTarget>()
+                var logFilePaths = from fileTarget in logTargets.OfType<NLog.Targets.FileTarget>()
                                              let fileName = fileTarget.FileName.Render(new LogEventInfo { TimeStamp = DateTime.Now })
                                              select fileName;
-                var logFilePaths = from filePath in fileTargets
+                var logFolderPaths = from filePath in logFilePaths
                                              let logFolderPath = Path.GetDirectoryName(filePath)
                                              select logFolderPath;
-                var logDirectoryPath = logFilePaths.FirstOrDefault();
+                var logDirectoryPath = logFolderPaths.FirstOrDefault();
 
                 // The folder may not exist yet when nothing has been written, so it is created
                 // before being opened.
