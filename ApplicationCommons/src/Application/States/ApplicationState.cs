@@ -145,10 +145,7 @@ namespace com.aldalin.brasalordriver.ApplicationCommons.Application.States
 			if (ReferenceEquals(this, other))
 				return true;
 
-			if (Equals(other.Code, Code))
-				return Equals(other.Code, Code);
-
-			return false;
+			return Equals(other.Code, Code);
 		}
 
 		#endregion

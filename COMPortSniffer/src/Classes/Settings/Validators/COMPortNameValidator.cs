@@ -10,8 +10,7 @@ namespace com.aldalin.brasalordriver.COMPortSniffer.Classes.Settings.Validators
     {
         public override bool IsValid(string source)
         {
-            var isValid = !string.IsNullOrEmpty(source);
-            return isValid;
+            return !string.IsNullOrEmpty(source);
         }
     }
 }
