@@ -73,15 +73,6 @@ namespace com.aldalin.brasalordriver.ApplicationCommons.Helpers
 			{
 				// Beyond the last row nothing fits: data longer than 1273 bytes throws
 				// NotSupportedException.
-				qrResolutionDescription = QRResolutionRepository.OrderBy(x => x.BinaryCount).Last();
-				if (qrResolutionDescription.BinaryCount != data.Length)
-				{
-					qrResolutionDescription = null;
-				}
-			}
-
-			if (qrResolutionDescription == null)
-			{
 				throw new System.NotSupportedException();
 			}
 
